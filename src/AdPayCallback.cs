@@ -58,7 +58,16 @@ public class AdPayCallback : MonoBehaviour
 		this.callback_Str = action;
 	}
 	
+	// The pay id of the remove-ads item.
+	public const int NoAdsPayID = 1;
+
+	// Buying the remove-ads item stops banners and full-screen ads for good.
 	public void CheckADFree(int payID){
+		if (payID == NoAdsPayID) {
+			Debug.Log("+++AdPayCallback NoAds");
+			PlayerPrefs.SetInt("NoAds", 1);
+			PlayerPrefs.Save();
+		}
 	}
 
 }
