@@ -305,9 +305,8 @@ public class AdVedioCallBack: MonoBehaviour
 			Debug.Log("+++ NowTime:"+norTime.ToString()+"   LastTime:"+dateTime.ToString());
 			Debug.Log("+++ NowTime.Month:"+norTime.Month+"   LastTime.Month:"+dateTime.Month);
 			Debug.Log("+++ NowTime.Day:"+norTime.Day+"   LastTime.Day:"+dateTime.Day);
-			// Only month and day are compared, not year. For example, a claim on 3 May blocks 3
-			// May of any year, and a claim on 3 May of the next year counts as a new day.
-			if(norTime.Month == dateTime.Month && norTime.Day == dateTime.Day)
+			// The whole calendar date is compared, so a claim on 3 May blocks only that 3 May.
+			if(norTime.Date == dateTime.Date)
 			{
 				return false;
 			}
