@@ -182,8 +182,7 @@ namespace UnityEngine
 			routines.RemoveAll(r => r.done);
 			foreach (GameObject obj in objects.ToArray())
 				foreach (MonoBehaviour b in obj.components.ToArray())
-					if (!b.destroyed)
-						Call(b, "LateUpdate");
+					Call(b, "LateUpdate");
 			Input.touches = new Touch[0];
 		}
 
