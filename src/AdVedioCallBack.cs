@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 using jalriNor.Achievements;
 using jalriNor.Unity;
@@ -300,8 +301,9 @@ public class AdVedioCallBack: MonoBehaviour
 		else
 		{
 			// DateTime.Parse reads the string written by DateTime.ToString in
-			// SetDailyBonusDayAndTime. Both use the current culture.
-			DateTime dateTime = DateTime.Parse(lastTime);
+			// SetDailyBonusDayAndTime. Both use the invariant culture, so the string stays readable
+			// after the device language changes.
+			DateTime dateTime = DateTime.Parse(lastTime, CultureInfo.InvariantCulture);
 			Debug.Log("+++ NowTime:"+norTime.ToString()+"   LastTime:"+dateTime.ToString());
 			Debug.Log("+++ NowTime.Month:"+norTime.Month+"   LastTime.Month:"+dateTime.Month);
 			Debug.Log("+++ NowTime.Day:"+norTime.Day+"   LastTime.Day:"+dateTime.Day);
@@ -330,7 +332,7 @@ public class AdVedioCallBack: MonoBehaviour
 		DateTime norTimne = DateTime.Now;
 		// The time and day counter are only stored, not flushed. Persisting them depends on a
 		// later PlayerPrefs.Save.
-		PlayerPrefs.SetString("datetime", norTimne.ToString());
+		PlayerPrefs.SetString("datetime", norTimne.ToString(CultureInfo.InvariantCulture));
 		int day = PlayerPrefs.GetInt("Bonusday",0);
 		day +=1;
 		PlayerPrefs.SetInt("Bonusday",day);

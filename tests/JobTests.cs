@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using com.unity3d.player;
@@ -317,12 +318,23 @@ public class JobTests
 		Video.SetDailyReward(states);
 		Assert.Equal(AbsDaily.DailyState.CanNotReceive, states[1]);
 
-		PlayerPrefs.SetString("datetime", DateTime.Now.AddDays(-1).ToString());
+		PlayerPrefs.SetString("datetime", DateTime.Now.AddDays(-1).ToString(CultureInfo.InvariantCulture));
 		Assert.True(Video.IsCanShowDailyBonus());
 		Video.SetDailyReward(states);
 		Assert.Equal(AbsDaily.DailyState.CanReceive, states[1]);
-		PlayerPrefs.SetString("datetime", DateTime.Now.AddYears(-1).ToString());
+		PlayerPrefs.SetString("datetime", DateTime.Now.AddYears(-1).ToString(CultureInfo.InvariantCulture));
 		Assert.True(Video.IsCanShowDailyBonus());
+
+		// A claim made in one language still counts after the device switches to another.
+		CultureInfo culture = CultureInfo.CurrentCulture;
+		try
+		{
+			CultureInfo.CurrentCulture = new CultureInfo("th-TH");
+			Video.SetDailyBonusDayAndTime();
+			CultureInfo.CurrentCulture = new CultureInfo("en-US");
+			Assert.False(Video.IsCanShowDailyBonus());
+		}
+		finally { CultureInfo.CurrentCulture = culture; }
 
 		PlayerPrefs.SetInt("Bonusday", 7);
 		Assert.False(Video.IsCanShowDailyBonus());
