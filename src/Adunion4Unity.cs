@@ -285,6 +285,7 @@ public class Adunion4Unity : MonoBehaviour {
 		WWW www = new WWW (path);
 		yield return www;
 		string str = www.text;
+		www.Dispose();
 		Debug.Log ("+++--- name: " + str);
 		string[] dataNames = str.Split('_');
 		AdndroidAdPackageName = dataNames [0];

@@ -77,10 +77,12 @@ namespace UnityEngine
 	}
 
 	// Reads the file at once; a coroutine that yields it goes on at the next frame.
-	public class WWW
+	// It holds no native resource, so Dispose has nothing to free.
+	public class WWW : IDisposable
 	{
 		public readonly string text;
 		public WWW(string url) { text = File.ReadAllText(url); }
+		public void Dispose() { }
 	}
 
 	public static class Time
