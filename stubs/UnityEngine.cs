@@ -3,6 +3,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -107,6 +108,7 @@ namespace UnityEngine
 	}
 
 	// Kept in memory; Save writes them beside the program, and the next start reads them back.
+	// Ints are written in the invariant culture, so a change of device language keeps them readable.
 	public static class PlayerPrefs
 	{
 		internal static readonly string path = Path.Combine(AppContext.BaseDirectory, "PlayerPrefs.txt");
@@ -119,8 +121,8 @@ namespace UnityEngine
 				: new Dictionary<string, string>();
 		}
 
-		public static int GetInt(string key, int defaultValue) { return prefs.TryGetValue(key, out string v) ? int.Parse(v) : defaultValue; }
-		public static void SetInt(string key, int value) { prefs[key] = value.ToString(); }
+		public static int GetInt(string key, int defaultValue) { return prefs.TryGetValue(key, out string v) ? int.Parse(v, CultureInfo.InvariantCulture) : defaultValue; }
+		public static void SetInt(string key, int value) { prefs[key] = value.ToString(CultureInfo.InvariantCulture); }
 		public static string GetString(string key, string defaultValue) { return prefs.TryGetValue(key, out string v) ? v : defaultValue; }
 		public static void SetString(string key, string value) { prefs[key] = value; }
 		public static void Save() { File.WriteAllLines(path, prefs.Select(p => p.Key + "\t" + p.Value)); }
