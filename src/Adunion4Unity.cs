@@ -28,14 +28,14 @@ public class Adunion4Unity : MonoBehaviour {
 
     private static Adunion4Unity mInstance;
 
-    private string AdndroidAdPackageName = string.Empty;
+    private string AndroidAdClassName = string.Empty;
     private readonly string UnityPlayerName = "com.unity3d.player.UnityPlayer";
     private string AndroidPayClassName = string.Empty;
 
     private AndroidJavaClass mAndroidAdClass = null;
     private AndroidJavaClass mAndroidPayClass = null;
 
-    private AndroidJavaObject mAdnroidGameObj = null;
+    private AndroidJavaObject mAndroidGameObj = null;
     private AndroidJavaObject mActivity = null;
 
     private bool isShowVideoIcon = false;
@@ -69,7 +69,7 @@ public class Adunion4Unity : MonoBehaviour {
     {
         // The class names come from the data file, so Init must run after ILoad has read them.
         if (mAndroidAdClass == null)
-            mAndroidAdClass = new AndroidJavaClass(AdndroidAdPackageName);
+            mAndroidAdClass = new AndroidJavaClass(AndroidAdClassName);
 
         if (mAndroidPayClass == null)
             mAndroidPayClass = new AndroidJavaClass(AndroidPayClassName);
@@ -288,7 +288,7 @@ public class Adunion4Unity : MonoBehaviour {
 		www.Dispose();
 		Debug.Log ("+++--- name: " + str);
 		string[] dataNames = str.Split('_');
-		AdndroidAdPackageName = dataNames [0];
+		AndroidAdClassName = dataNames [0];
 
 		AndroidPayClassName = dataNames [1];
 
