@@ -291,7 +291,7 @@ public class AdVedioCallBack: MonoBehaviour
 		int day = PlayerPrefs.GetInt("Bonusday",0);
 		// After seven claims (day 7 or more) the bonus never shows again.
 		if(day > 6) return false;
-		DateTime norTime = DateTime.Now;
+		DateTime nowTime = DateTime.Now;
 		string lastTime = PlayerPrefs.GetString("datetime", "");
 		// No saved time means nothing has been claimed yet, so the bonus is available.
 		if(lastTime == "")
@@ -304,11 +304,11 @@ public class AdVedioCallBack: MonoBehaviour
 			// SetDailyBonusDayAndTime. Both use the invariant culture, so the string stays readable
 			// after the device language changes.
 			DateTime dateTime = DateTime.Parse(lastTime, CultureInfo.InvariantCulture);
-			Debug.Log("+++ NowTime:"+norTime.ToString()+"   LastTime:"+dateTime.ToString());
-			Debug.Log("+++ NowTime.Month:"+norTime.Month+"   LastTime.Month:"+dateTime.Month);
-			Debug.Log("+++ NowTime.Day:"+norTime.Day+"   LastTime.Day:"+dateTime.Day);
+			Debug.Log("+++ NowTime:"+nowTime.ToString()+"   LastTime:"+dateTime.ToString());
+			Debug.Log("+++ NowTime.Month:"+nowTime.Month+"   LastTime.Month:"+dateTime.Month);
+			Debug.Log("+++ NowTime.Day:"+nowTime.Day+"   LastTime.Day:"+dateTime.Day);
 			// The whole calendar date is compared, so a claim on 3 May blocks only that 3 May.
-			if(norTime.Date == dateTime.Date)
+			if(nowTime.Date == dateTime.Date)
 			{
 				return false;
 			}
@@ -329,10 +329,10 @@ public class AdVedioCallBack: MonoBehaviour
 	public void SetDailyBonusDayAndTime()
 	{
 		Debug.Log("+++  Enter SetDailyBonusDayAndTime");
-		DateTime norTimne = DateTime.Now;
+		DateTime nowTime = DateTime.Now;
 		// The time and day counter are only stored, not flushed. Persisting them depends on a
 		// later PlayerPrefs.Save.
-		PlayerPrefs.SetString("datetime", norTimne.ToString(CultureInfo.InvariantCulture));
+		PlayerPrefs.SetString("datetime", nowTime.ToString(CultureInfo.InvariantCulture));
 		int day = PlayerPrefs.GetInt("Bonusday",0);
 		day +=1;
 		PlayerPrefs.SetInt("Bonusday",day);
