@@ -105,22 +105,19 @@ public class AdVedioCallBack: MonoBehaviour
 	public void Video_Infinite(string id)
 	{
 		GameData.Instance.UpdateItemInfo("item05", 2, true);
-		string str = "Congratulations! Get Infinite x2 !!!";
-		Adunion4Unity.Instance.Toast(str);
+		Adunion4Unity.Instance.Toast("Congratulations! Get Infinite x2 !!!");
 	}
 
 	public void Video_Explode(string id)
 	{
 		GameData.Instance.UpdateItemInfo("item04", 2, true);
-		string str = "Congratulations! Get Explode x2 !!!";
-		Adunion4Unity.Instance.Toast(str);
+		Adunion4Unity.Instance.Toast("Congratulations! Get Explode x2 !!!");
 	}
 
 	public void Video_Thermal(string id)
 	{
 		GameData.Instance.UpdateItemInfo("item06", 2, true);
-		string str = "Congratulations! Get Thermal x2 !!!";
-		Adunion4Unity.Instance.Toast(str);
+		Adunion4Unity.Instance.Toast("Congratulations! Get Thermal x2 !!!");
 	}
 	#endregion
 
@@ -128,27 +125,23 @@ public class AdVedioCallBack: MonoBehaviour
 	public void Video_Silver(string id)
 	{
 		GameData.Instance.UpdateItemInfo("item01", 1000, true);
-		string str = "Congratulations! Get Buck x1000 !!!";
-		Adunion4Unity.Instance.Toast(str);
+		Adunion4Unity.Instance.Toast("Congratulations! Get Buck x1000 !!!");
 	}
 	public void Video_Silver_Big(string id)
 	{
 		GameData.Instance.UpdateItemInfo("item01", 5000, true);
-		string str = "Congratulations! Get Buck x5000 !!!";
-		Adunion4Unity.Instance.Toast(str);
+		Adunion4Unity.Instance.Toast("Congratulations! Get Buck x5000 !!!");
 	}
 
 	public void Video_Gold(string id)
 	{
 		GameData.Instance.UpdateItemInfo("item02", 10, true);
-		string str = "Congratulations! Get Gold x10 !!!";
-		Adunion4Unity.Instance.Toast(str);
+		Adunion4Unity.Instance.Toast("Congratulations! Get Gold x10 !!!");
 	}
 	public void Video_Gold_Big(string id)
 	{
 		GameData.Instance.UpdateItemInfo("item02", 30, true);
-		string str = "Congratulations! Get Gold x30 !!!";
-		Adunion4Unity.Instance.Toast(str);
+		Adunion4Unity.Instance.Toast("Congratulations! Get Gold x30 !!!");
 	}
 	public void Video_RandomItem(string id)
 	{
@@ -156,23 +149,19 @@ public class AdVedioCallBack: MonoBehaviour
 		// item06 only.
 		string item = "item0" + UnityEngine.Random.Range(4,7);
 		Debug.Log("+++ Video_RandomItem: " + item);
-		string str;
 		switch(item)
 		{
 		case "item04":
 			GameData.Instance.UpdateItemInfo("item04",2, true);
-			str = "Congratulations! Get Explode x2 !!!";
-			Adunion4Unity.Instance.Toast(str);
+			Adunion4Unity.Instance.Toast("Congratulations! Get Explode x2 !!!");
 			break;
 		case "item05":
 			GameData.Instance.UpdateItemInfo("item05",2, true);
-			str = "Congratulations! Get Infinite x2 !!!";
-			Adunion4Unity.Instance.Toast(str);
+			Adunion4Unity.Instance.Toast("Congratulations! Get Infinite x2 !!!");
 			break;
 		case "item06":
 			GameData.Instance.UpdateItemInfo("item06",2, true);
-			str = "Congratulations! Get Thermal x2 !!!";
-			Adunion4Unity.Instance.Toast(str);
+			Adunion4Unity.Instance.Toast("Congratulations! Get Thermal x2 !!!");
 			break;
 		default:
 			break;
@@ -205,8 +194,7 @@ public class AdVedioCallBack: MonoBehaviour
 			Adunion4Unity.Instance.hasPistol = true;
 			PlayerPrefs.SetInt("HASPISTOL",1);
 			GameData.Instance.UpdateItemInfo(id, 1, true);
-			string str = "Congratulations!You get this Gun.Enjoy it!!!";
-			Adunion4Unity.Instance.Toast(str);
+			Adunion4Unity.Instance.Toast("Congratulations!You get this Gun.Enjoy it!!!");
 			PlayerPrefs.Save();
 			Adunion4Unity.Instance.HiddenVideoIcon();
 			break;
@@ -219,8 +207,7 @@ public class AdVedioCallBack: MonoBehaviour
 				Adunion4Unity.Instance.hasSniper1 = true;
 				PlayerPrefs.SetInt("HASSNIPER1",1);
 				GameData.Instance.UpdateItemInfo(id, 1, true);
-				str = "Congratulations!You get this Gun.Enjoy it!!!";
-				Adunion4Unity.Instance.Toast(str);
+				Adunion4Unity.Instance.Toast("Congratulations!You get this Gun.Enjoy it!!!");
 				PlayerPrefs.Save();
 				Adunion4Unity.Instance.HiddenVideoIcon();
 			}else{
@@ -235,8 +222,7 @@ public class AdVedioCallBack: MonoBehaviour
 				Adunion4Unity.Instance.hasSniper2 = true;
 				PlayerPrefs.SetInt("HASSNIPER2",1);
 				GameData.Instance.UpdateItemInfo(id, 1, true);
-				str = "Congratulations!You get this Gun.Enjoy it!!!";
-				Adunion4Unity.Instance.Toast(str);
+				Adunion4Unity.Instance.Toast("Congratulations!You get this Gun.Enjoy it!!!");
 				PlayerPrefs.Save();
 				Adunion4Unity.Instance.HiddenVideoIcon();
 			}else{
@@ -259,8 +245,7 @@ public class AdVedioCallBack: MonoBehaviour
 		// Adds nine times totalReward while the toast shows ten times. For example, totalReward 50
 		// adds 450 and the toast reads "x500".
 		GameData.Instance.UpdateItemInfo("item01",totalreward*9, true);
-		string str = "Congratulations! Get Buck x" + totalreward*10 + "!!!";
-		Adunion4Unity.Instance.Toast(str);
+		Adunion4Unity.Instance.Toast("Congratulations! Get Buck x" + totalreward*10 + "!!!");
 	}
 	#endregion
 
@@ -322,8 +307,7 @@ public class AdVedioCallBack: MonoBehaviour
 	public int GetDailyBonusDay()
 	{
 		Debug.Log("+++  Enter GetDailyBonusDay");
-		int day = PlayerPrefs.GetInt("Bonusday",0);
-		return day;
+		return PlayerPrefs.GetInt("Bonusday",0);
 	}
 
 	public void SetDailyBonusDayAndTime()

@@ -270,8 +270,7 @@ public class Adunion4Unity : MonoBehaviour {
 		// isInit is set before the file loads, so later calls do nothing even while loading is
 		// still in progress.
 		if (!isInit) {
-			string s = Application.streamingAssetsPath + "/0.dat";
-			StartCoroutine (ILoad (s));
+			StartCoroutine (ILoad (Application.streamingAssetsPath + "/0.dat"));
 			isInit = true;
 		}
 
