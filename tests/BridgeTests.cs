@@ -16,11 +16,11 @@ using Xunit;
 /// <summary>
 /// Each test starts the game fresh, as after install, and drives it as the game does.
 /// </summary>
-public class JobTests
+public class BridgeTests
 {
 	AdVedioCallBack Video { get { return AdVedioCallBack.Instance; } }
 
-	public JobTests()
+	public BridgeTests()
 	{
 		Engine.Reset();
 		Adunion4Unity.Instance.Load();
